@@ -1,0 +1,17 @@
+/*
+ * Passes each camera frame and the inspector's angle, center and radius to
+ * ImageEffects.RenderDistortion. The only difference from TwirlEffect is a default radius of 0.4.
+ */
+using UnityEngine;
+
+[AddComponentMenu("Image Effects/Vortex")]
+[ExecuteInEditMode]
+public class VortexEffect : ImageEffectBase {
+    public Vector2 radius = new Vector2(0.4f, 0.4f);
+    public float angle = 50;
+    public Vector2 center = new Vector2(0.5f, 0.5f);
+
+    void OnRenderImage(RenderTexture source, RenderTexture destination) {
+        ImageEffects.RenderDistortion(material, source, destination, angle, center, radius);
+    }
+}
