@@ -1,3 +1,6 @@
 public enum DebugType {
     Instantiate,
+    PropagationVisualizer,
+    UnitsPathfinding,
+    StaticUnitManager,
 }

@@ -1,17 +1,12 @@
 using UnityEngine;
 
-public enum DebugType
-{
-	PropagationVisualizer, UnitsPathfinding, StaticUnitManager,
-}
-
 public class DebugUtil
 {
 	private static bool[] EnableLog;
 
 	private static void SetupLogging()
 	{
-		if (EnableLog == null) EnableLog = new bool[1];
+		if (EnableLog == null) EnableLog = new bool[System.Enum.GetValues(typeof(DebugType)).Length];
 
 		EnableLog[(int)DebugType.PropagationVisualizer] = false;
 	}

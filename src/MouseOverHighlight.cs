@@ -61,7 +61,7 @@ public class MouseOverHighlight : MonoBehaviour
         // Don't highlight objects outside farm mode
         if (isHighlighted)
         {
-            if (GameState.Mode != GameMode.Farm || !enabled)
+            if (GameState.Mode != GameMode.Game || !enabled)
             {
                 UnHighlight();
             }
@@ -90,7 +90,7 @@ public class MouseOverHighlight : MonoBehaviour
             return;
         }
 
-        if (GameState.Mode != GameMode.Farm)
+        if (GameState.Mode != GameMode.Game)
         {
             return;
         }
