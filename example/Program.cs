@@ -46,14 +46,13 @@ public static class Scene
         game.AddComponent<PlakatScreenshot>();
     }
 
-    /// <summary>A wall of Blocking cells from (x, fromZ) to (x, toZ).</summary>
-    public static BlockingAreaObject AddWall(int x, int fromZ, int toZ)
+    /// <summary>A wall of Blocking cells from (fromX, fromZ) to (toX, toZ), marked on Start.</summary>
+    public static BlockingAreaObject AddWall(int fromX, int fromZ, int toX, int toZ)
     {
         GameObject wall = new GameObject("Wall");
-        wall.transform.position = new Vector3(x, 0, 0);
+        wall.transform.position = new Vector3(fromX, 0, fromZ);
         BlockingAreaObject area = wall.AddComponent<BlockingAreaObject>();
-        area.FromOffset = new Vector2(0, fromZ);
-        area.ToOffset = new Vector2(0, toZ);
+        area.ToOffset = new Vector2(toX - fromX, toZ - fromZ);
         return area;
     }
 
@@ -124,7 +123,7 @@ public static class Program
     public static void Main()
     {
         Scene.Build();
-        Scene.AddWall(50, 40, 60);
+        Scene.AddWall(50, 40, 50, 60);
         for (int x = 20; x < 24; x++)
         {
             Scene.AddFence(x, 30);

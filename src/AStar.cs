@@ -523,7 +523,7 @@ public class AStar : MonoBehaviour
         CurrentTarget.y = (int)target.z;
 
         int iterationCount = 0;
-        while (IsPositionBlocked(target) && iterationCount < 20)
+        while (IsPositionBlocked(CurrentTarget.x, CurrentTarget.y) && iterationCount < 20)
         {
             iterationCount++;
 
@@ -605,10 +605,10 @@ public class AStar : MonoBehaviour
         CurrentTarget.x = (int)target.x;
         CurrentTarget.y = (int)target.z;
 
-        // When the target is blocked, CurrentTarget is moved 20 times, each time to its neighbour
-        // nearest the origin, walking it toward the origin.
+        // When the target is blocked, CurrentTarget is moved up to 20 times, each time to its
+        // neighbour nearest the origin, walking it toward the origin until it is free.
         int iterationCount = 0;
-        while (IsPositionBlocked(target) && iterationCount < 20)
+        while (IsPositionBlocked(CurrentTarget.x, CurrentTarget.y) && iterationCount < 20)
         {
             iterationCount++;
 

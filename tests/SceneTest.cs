@@ -32,7 +32,7 @@ public class SceneTests : SceneTest
     [Fact]
     public void PlayedSceneFindsPathAroundWall()
     {
-        Scene.AddWall(50, 40, 60);
+        Scene.AddWall(50, 40, 50, 60);
         Host.Frame();
 
         IntVector2[] path = AStar.GetPath(new Vector3(45, 0, 50), new Vector3(55, 0, 50));
