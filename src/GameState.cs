@@ -254,6 +254,7 @@ public class GameState : MonoBehaviour
 				DrawPlantsHumidity = reader.ReadBool("DrawPlantsHumidity");
 
 				HumdidityLossModifier = reader.ReadFloat("HumdidityLossModifier");
+				FertilityLossModifier = reader.ReadFloat("FertilityLossModifier");
 				GrowSpeedModifier = reader.ReadFloat("GrowSpeedModifier");
 
 				TutorialMode = (TutorialMode)reader.ReadInt("TutorialMode");
