@@ -54,6 +54,6 @@ public class PlakatScreenshot : MonoBehaviour
             }
         }
 
-        return baseName + "FFYL" + ScreenshotId.ToString("0000") + ".png";
+        return baseName + "FFYL" + (ScreenshotId++).ToString("0000") + ".png";
     }
 }
