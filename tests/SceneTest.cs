@@ -10,7 +10,12 @@ using Xunit;
 /// <summary>Each test starts on the example's scene, with its files in a folder of its own.</summary>
 public abstract class SceneTest
 {
-    protected static readonly string DataPath = Path.Combine(Path.GetTempPath(), "scripts-tests-" + Environment.ProcessId);
+    protected static readonly string DataPath = Path.Combine(Path.GetTempPath(), "scripts-tests");
+
+    static SceneTest()
+    {
+        if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
+    }
 
     protected SceneTest()
     {
