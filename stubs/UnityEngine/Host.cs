@@ -128,11 +128,12 @@ namespace UnityEngine
                 Each("LateUpdate");
                 foreach (Camera camera in Object.FindObjectsOfType(typeof(Camera)))
                 {
+                    if (!camera.enabled) continue;
                     RenderTexture source = new RenderTexture(Screen.width, Screen.height);
                     RenderTexture destination = new RenderTexture(Screen.width, Screen.height);
                     foreach (MonoBehaviour effect in camera.GetComponents<MonoBehaviour>())
                     {
-                        if (camera.enabled && effect.enabled) Send(effect, "OnRenderImage", source, destination);
+                        if (effect.enabled) Send(effect, "OnRenderImage", source, destination);
                     }
                 }
                 Each("OnGUI");
