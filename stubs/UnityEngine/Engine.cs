@@ -10,7 +10,7 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-    public enum KeyCode { F12 = 293, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+    public enum KeyCode { F12 = 293, Mouse0 = 323 }
 
     public static class Application
     {
@@ -108,13 +108,11 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1024;
         public static int height { get; private set; } = 768;
-        public static bool fullScreen { get; private set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 
