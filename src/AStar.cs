@@ -284,21 +284,33 @@ public class AStar : MonoBehaviour
 
     /// <summary>
     /// A four-way fill is enough: the search steps diagonally only when both adjacent straight
-    /// cells are free, so every diagonal move stays inside one four-connected island.
+    /// cells are free, so every diagonal move stays inside one four-connected island. The cells
+    /// still to visit wait on a stack of their own, as an open grid would nest too deep for the
+    /// call stack.
     /// </summary>
     private void FloodFillPathIsland(int x, int y, int islandId)
     {
-        if (x < 0 || x >= Width || y < 0 || y >= Height)
-            return;
+        Stack<IntVector2> cells = new Stack<IntVector2>();
+        cells.Push(new IntVector2(x, y));
 
-        if (PathIslands[x, y] == -1)
+        while (cells.Count > 0)
         {
-            PathIslands[x, y] = islandId;
+            IntVector2 cell = cells.Pop();
+            x = cell.x;
+            y = cell.y;
 
-            FloodFillPathIsland(x - 1, y, islandId);
-            FloodFillPathIsland(x + 1, y, islandId);
-            FloodFillPathIsland(x, y - 1, islandId);
-            FloodFillPathIsland(x, y + 1, islandId);
+            if (x < 0 || x >= Width || y < 0 || y >= Height)
+                continue;
+
+            if (PathIslands[x, y] == -1)
+            {
+                PathIslands[x, y] = islandId;
+
+                cells.Push(new IntVector2(x - 1, y));
+                cells.Push(new IntVector2(x + 1, y));
+                cells.Push(new IntVector2(x, y - 1));
+                cells.Push(new IntVector2(x, y + 1));
+            }
         }
     }
 

@@ -17,6 +17,10 @@ public class BikerAttackWeight : BaseCharacterWeight
         {
             return 0;
         }
+        else if (AStar.Instance.GetBlockingType(x, y) == AStar.BlockingType.FenceGate)
+        {
+            return 0;
+        }
         else if(AStar.Instance.IsPositionReserved(x, y))
         {
             return 2;
@@ -24,10 +28,6 @@ public class BikerAttackWeight : BaseCharacterWeight
         else if(AStar.Instance.GetBlockingType(x, y) == AStar.BlockingType.Fence)
         {
             return 1;
-        }
-        else if (AStar.Instance.GetBlockingType(x, y) == AStar.BlockingType.FenceGate)
-        {
-            return 0;
         }
 
         return 1;

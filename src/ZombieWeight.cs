@@ -13,10 +13,6 @@ public class ZombieWeight : BaseCharacterWeight
         {
             return 0;
         }
-        else if (AStar.Instance.IsPositionReserved(x, y))
-        {
-            return 2;
-        }
         else if (AStar.Instance.GetBlockingType(x, y) == AStar.BlockingType.Fence)
         {
             return 500;
@@ -24,6 +20,10 @@ public class ZombieWeight : BaseCharacterWeight
         else if (AStar.Instance.GetBlockingType(x, y) == AStar.BlockingType.FenceGate)
         {
             return 0;
+        }
+        else if (AStar.Instance.IsPositionReserved(x, y))
+        {
+            return 2;
         }
 
         return 1;

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +32,7 @@ public class PathfindingTests : SceneTest
     {
         AddWallWithHole();
         AddGate(50, 50);
+        Scene.AddWall(50, 50, 50, 50).Type = BlockingAreaObject.BlockingType.Reserved;
         Host.Frame();
 
         Assert.Contains(new IntVector2(50, 50), AStar.GetPath(West, East, new BaseCharacterWeight()));
@@ -105,6 +107,19 @@ public class PathfindingTests : SceneTest
 
         wall.RemoveBlocking();
         Assert.True(AStar.PathExists(West, East));
+    }
+
+    [Fact]
+    public void IslandsOfAnOpenGridAreBuiltOnASmallStack()
+    {
+        Scene.AddWall(50, 0, 50, 0);
+        Host.Frame();
+        bool exists = false;
+        Thread search = new Thread(() => exists = AStar.PathExists(West, East), 1 << 18);
+        search.Start();
+        search.Join();
+
+        Assert.True(exists);
     }
 
     [Fact]
