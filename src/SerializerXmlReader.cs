@@ -41,15 +41,15 @@ public class SerializerXmlReader : SerializerBaseReader
 
 		if(! Reader.ReadToFollowing("X")) return vector;
 		Reader.Read();
-		vector.x = Convert.ToSingle(Reader.Value);
+		vector.x = XmlConvert.ToSingle(Reader.Value);
 
 		if(! Reader.ReadToFollowing("Y")) return vector;
 		Reader.Read();
-		vector.y = Convert.ToSingle(Reader.Value);
+		vector.y = XmlConvert.ToSingle(Reader.Value);
 
 		if(! Reader.ReadToFollowing("Z")) return vector;
 		Reader.Read();
-		vector.z = Convert.ToSingle(Reader.Value);
+		vector.z = XmlConvert.ToSingle(Reader.Value);
 
 		return vector;
 	}
@@ -58,19 +58,19 @@ public class SerializerXmlReader : SerializerBaseReader
 	{
 		if(! Reader.ReadToFollowing("X")) return Quaternion.identity;
 		Reader.Read();
-		float x = Convert.ToSingle(Reader.Value);
+		float x = XmlConvert.ToSingle(Reader.Value);
 
 		if(! Reader.ReadToFollowing("Y")) return Quaternion.identity;
 		Reader.Read();
-		float y = Convert.ToSingle(Reader.Value);
+		float y = XmlConvert.ToSingle(Reader.Value);
 
 		if(! Reader.ReadToFollowing("Z")) return Quaternion.identity;
 		Reader.Read();
-		float z = Convert.ToSingle(Reader.Value);
+		float z = XmlConvert.ToSingle(Reader.Value);
 
 		if(! Reader.ReadToFollowing("W")) return Quaternion.identity;
 		Reader.Read();
-		float w = Convert.ToSingle(Reader.Value);
+		float w = XmlConvert.ToSingle(Reader.Value);
 
 		return new Quaternion(x, y, z, w);
 	}

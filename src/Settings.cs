@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -274,7 +275,7 @@ public class Settings
 					reader.ReadToFollowing("Value");
 					reader.Read();
 					float val = 0.0f;
-					if(! float.TryParse(reader.Value, out val))
+					if(! float.TryParse(reader.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out val))
 					{
 						Debug.LogWarning("Couldn't parse '" + reader.Value + "' as float for '" + key + "'");
 					}

@@ -25,15 +25,15 @@ public static class XmlHelper
 
 		if(! reader.ReadToFollowing("X")) return vector;
 		reader.Read();
-		vector.x = Convert.ToSingle(reader.Value);
+		vector.x = XmlConvert.ToSingle(reader.Value);
 
 		if(! reader.ReadToFollowing("Y")) return vector;
 		reader.Read();
-		vector.y = Convert.ToSingle(reader.Value);
+		vector.y = XmlConvert.ToSingle(reader.Value);
 
 		if(! reader.ReadToFollowing("Z")) return vector;
 		reader.Read();
-		vector.z = Convert.ToSingle(reader.Value);
+		vector.z = XmlConvert.ToSingle(reader.Value);
 
 		return vector;
 	}
@@ -60,19 +60,19 @@ public static class XmlHelper
 	{
 		if(! reader.ReadToFollowing("X")) return Quaternion.identity;
 		reader.Read();
-		float x = Convert.ToSingle(reader.Value);
+		float x = XmlConvert.ToSingle(reader.Value);
 
 		if(! reader.ReadToFollowing("Y")) return Quaternion.identity;
 		reader.Read();
-		float y = Convert.ToSingle(reader.Value);
+		float y = XmlConvert.ToSingle(reader.Value);
 
 		if(! reader.ReadToFollowing("Z")) return Quaternion.identity;
 		reader.Read();
-		float z = Convert.ToSingle(reader.Value);
+		float z = XmlConvert.ToSingle(reader.Value);
 
 		if(! reader.ReadToFollowing("W")) return Quaternion.identity;
 		reader.Read();
-		float w = Convert.ToSingle(reader.Value);
+		float w = XmlConvert.ToSingle(reader.Value);
 
 		return new Quaternion(x, y, z, w);
 	}

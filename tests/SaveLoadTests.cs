@@ -155,8 +155,29 @@ public class SaveLoadTests : SceneTest
     }
 
     [Fact]
+    public void SerializerReadsBackFractionsUnderADecimalComma()
+    {
+        UseDecimalComma();
+        StringWriter text = new StringWriter();
+        SerializerXmlWriter writer = new SerializerXmlWriter(XmlWriter.Create(text));
+        writer.OnSerializationStart();
+        writer.WriteStartElement("Serializable");
+        writer.Write("Position", new Vector3(1.5f, 2, -3));
+        writer.Write("Rotation", new Quaternion(0.1f, 0.2f, 0.3f, 0.9f));
+        writer.Write("Health", 7.5f);
+        writer.WriteEndElement();
+        writer.OnSerializationEnd();
+        SerializerXmlReader reader = new SerializerXmlReader(XmlReader.Create(new StringReader(text.ToString())));
+
+        Assert.Equal(new Vector3(1.5f, 2, -3), reader.ReadVector());
+        Assert.Equal(new Quaternion(0.1f, 0.2f, 0.3f, 0.9f), reader.ReadQuaternion());
+        Assert.Equal(7.5f, reader.ReadFloat("Health"));
+    }
+
+    [Fact]
     public void XmlHelperRoundTripsEachValueKind()
     {
+        UseDecimalComma();
         Fence fence = Scene.AddFence(20, 30);
         Host.Frame();
         StringWriter text = new StringWriter();

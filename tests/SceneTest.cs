@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,7 @@ using Xunit;
 public abstract class SceneTest
 {
     protected static readonly string DataPath = Path.Combine(Path.GetTempPath(), "scripts-tests");
+    static readonly CultureInfo Culture = CultureInfo.CurrentCulture;
 
     static SceneTest()
     {
@@ -21,9 +23,19 @@ public abstract class SceneTest
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Directory.CreateDirectory(DataPath);
+        CultureInfo.CurrentCulture = Culture;
         GameState.Mode = GameMode.Game;
         GameState.GameTimeScale = 1;
         Scene.Build();
+    }
+
+    /// <summary>Numbers are written with a decimal comma from here on, as on many players' systems.</summary>
+    protected static void UseDecimalComma()
+    {
+        CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        culture.NumberFormat.NumberDecimalSeparator = ",";
+        culture.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = culture;
     }
 
     protected static bool Logged(string text)

@@ -18,6 +18,7 @@ public class SettingsTests : SceneTest
     [Fact]
     public void ValuesOfEachKindAreSavedAndLoadedBack()
     {
+        UseDecimalComma();
         Settings.SetInt("Volume", 7);
         Settings.SetBool("Fullscreen", true);
         Settings.SetString("Name", "Ann");
