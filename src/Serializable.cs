@@ -105,6 +105,6 @@ public abstract class Serializable : MonoBehaviour
 	public int
 		GetId ()
 	{
-		return this.GetComponent<SerializableAgent>().GetId ();
+		return this.GetComponent<SerializableBase>().GetId ();
 	}
 }

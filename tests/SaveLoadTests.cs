@@ -122,6 +122,7 @@ public class SaveLoadTests : SceneTest
         Host.Frame();
 
         Assert.Same(three, Manager.GetRegisteredObject(-3));
+        Assert.Equal(-3, three.gameObject.AddComponent<Note>().GetId());
         Assert.True(Logged("Duplicate priority 3"));
         Assert.True(Logged("Static Id must be positive for 'Static 0'"));
     }
