@@ -183,7 +183,7 @@ public class GameState : MonoBehaviour
 
 		if (Mode == GameMode.Game)
 		{
-			DifficultyModifier = Mathf.Clamp01(DifficultyModifier + deltaTime * 0.5f * 60 * 60);
+			DifficultyModifier = Mathf.Clamp01(DifficultyModifier + deltaTime * 0.5f / (60 * 60));
 		}
 	}
 

@@ -63,8 +63,9 @@ public class GameStateTests : SceneTest
         GameState.ReduceDifficulty(1);
         Assert.Equal(0.5f, GameState.DifficultyModifier);
 
-        Host.Frame();
-        Assert.True(GameState.DifficultyModifier > 0.5f);
+        // Half the range comes back in an hour of game time.
+        Host.Frame(64);
+        Assert.InRange(GameState.DifficultyModifier, 0.5001f, 0.5002f);
     }
 
     [Fact]
