@@ -198,7 +198,7 @@ public static class Item {
             return true;
         }
 
-        if (type >= ItemType.Shovel && type <= ItemType.GoldenHammer) {
+        if (type >= ItemType.Shovel && type <= ItemType.SprinklerRed) {
             return true;
         }
 
@@ -207,7 +207,7 @@ public static class Item {
 
     /// <summary>Returns true if the given item is a tool</summary>
     public static bool IsTool(ItemType type) {
-        if (type >= ItemType.Shovel && type <= ItemType.GoldenHammer) {
+        if (type >= ItemType.Shovel && type <= ItemType.SprinklerRed) {
             return true;
         }
 

@@ -45,8 +45,8 @@ public class LookupLogItemTests : SceneTest
         Assert.True(Logged("Item Value for 'Wood' is not set!"));
 
         Assert.Equal(new[] { false, true, true, false }, Array.ConvertAll(new[] { ItemType.Gras, ItemType.Corn, ItemType.Egg, ItemType.GoldenEgg }, Item.IsFruit));
-        Assert.Equal(new[] { false, true, true, false, false, true, true, false },
+        Assert.Equal(new[] { false, true, true, false, false, true, true, true },
             Array.ConvertAll(new[] { ItemType.Empty, ItemType.Scrap, ItemType.SeedBagPumpkin, ItemType.DishEmpty, ItemType.Crate, ItemType.Shovel, ItemType.GoldenHammer, ItemType.WateringCanRed }, Item.IsCollectable));
-        Assert.Equal(new[] { false, true, true, false }, Array.ConvertAll(new[] { ItemType.Potion, ItemType.Shovel, ItemType.GoldenHammer, ItemType.WateringCanRed }, Item.IsTool));
+        Assert.Equal(new[] { false, true, true, true, true }, Array.ConvertAll(new[] { ItemType.Potion, ItemType.Shovel, ItemType.GoldenHammer, ItemType.WateringCanRed, ItemType.SprinklerRed }, Item.IsTool));
     }
 }
