@@ -496,7 +496,9 @@ public class AStar : MonoBehaviour
         target = Helper.GetGridPosition(target); target.y = 0;
         origin = Helper.GetGridPosition(origin); origin.y = 0;
 
-        return PathIslands[Mathf.RoundToInt(target.x), Mathf.RoundToInt(target.z)] == PathIslands[Mathf.RoundToInt(origin.x), Mathf.RoundToInt(origin.z)];
+        // Blocked cells all hold 0, which is no island.
+        int targetIsland = PathIslands[Mathf.RoundToInt(target.x), Mathf.RoundToInt(target.z)];
+        return targetIsland != 0 && targetIsland == PathIslands[Mathf.RoundToInt(origin.x), Mathf.RoundToInt(origin.z)];
     }
 
     /// <summary>
@@ -747,7 +749,8 @@ public class AStar : MonoBehaviour
             {
                 //Node ist bereits in der Open List und Value ist kleiner ---> updaten
                 Parents[neighbours[i].pos.x, neighbours[i].pos.y] = currentNode;
-                GValues[neighbours[i].pos.x, neighbours[i].pos.y] = gCost;
+                OpenList.Remove(neighbours[i].pos);
+                AddToOpenList(neighbours[i].pos, gCost);
             }
             
         }
