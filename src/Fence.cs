@@ -301,8 +301,8 @@ public class Fence : Serializable {
         transform.Find("FencePoleDestructed").collider.enabled = false;
 
         if (IsDestructed()) {
-            transform.Find("FencePoleDestructed").renderer.enabled = true;
-            transform.Find("FencePoleDestructed").collider.enabled = true;
+            transform.Find("FencePoleDestructed").renderer.enabled = visible;
+            transform.Find("FencePoleDestructed").collider.enabled = visible;
         }
         else {
             transform.Find("FencePole").renderer.enabled = visible;
