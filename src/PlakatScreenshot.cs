@@ -43,7 +43,8 @@ public class PlakatScreenshot : MonoBehaviour
             foreach (string file in files)
             {
                 string id = file.Substring(file.Length - 8, 4);
-                int screenshotId = Convert.ToInt32(id);
+                int screenshotId;
+                if (!int.TryParse(id, out screenshotId)) continue;
 
                 //compare whether the current filename is more recent than the filename of the farthest screenshot
                 if (screenshotId >= ScreenshotId)
