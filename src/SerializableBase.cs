@@ -38,11 +38,11 @@ public class SerializableBase : MonoBehaviour
 
     public string GetMainSerializableName()
     {
-        Serializable[] serializables = GetComponentsInChildren<Serializable>();
+        Serializable mainSerializable = FindMainSerializable(GetComponentsInChildren<Serializable>());
 
-        if (serializables[0].IsMainSerializable())
+        if (mainSerializable != null)
         {
-            return serializables[0].GetSerializationName();
+            return mainSerializable.GetSerializationName();
         }
         else
         {
@@ -139,7 +139,7 @@ public class SerializableBase : MonoBehaviour
         if (mainSerializable == null)
         {
             Debug.LogError("No main serializable for '" + gameObject.name + "' is found!");
-            wasSerialized = true;
+            wasDeserialized = true;
             return;
         }
 

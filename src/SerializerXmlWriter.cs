@@ -113,6 +113,7 @@ public class SerializerXmlWriter : SerializerBaseWriter
 		if(value.GetComponent<SerializableBase>() == null)
 		{
 			Debug.LogWarning("Could not serialize " + value.name + " because it has no SerializableBase");
+			Write(name, -1);
 			return;
 		}
 

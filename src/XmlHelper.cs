@@ -110,6 +110,7 @@ public static class XmlHelper
 		if(value.GetComponent<SerializableBase>() == null)
 		{
 			Debug.LogWarning("Could not serialize " + value.name + " because it has no SerializableBase");
+			Write(writer, name, -1);
 			return;
 		}
 
