@@ -139,7 +139,8 @@ public class Settings
 
 		try
 		{
-			writer.WriteStartElement("Settings", "Version", "1");
+			writer.WriteStartElement("Settings");
+			writer.WriteAttributeString("Version", "1");
 
 			writer.WriteStartElement("StringValues");
 			foreach(KeyValuePair<string, string> iter in StringValues)
