@@ -112,6 +112,7 @@ public class PathfindingTests : SceneTest
     [Fact]
     public void IslandsOfAnOpenGridAreBuiltOnASmallStack()
     {
+        // One marked cell on the edge: the grid is made here, and its islands are left stale for the search thread.
         Scene.AddWall(50, 0, 50, 0);
         Host.Frame();
         bool exists = false;
