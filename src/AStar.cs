@@ -895,7 +895,7 @@ public class AStar : MonoBehaviour
     /// <summary>
     /// Returns NearestPosition, the closed cell with the lowest H in the last search.
     /// </summary>
-    public IntVector2 GetLastOpenList()
+    public IntVector2 GetNearestPosition()
     {
         return NearestPosition;
     }

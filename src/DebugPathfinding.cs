@@ -68,7 +68,7 @@ public class DebugPathfinding : MonoBehaviour
 
 	void DrawClosestPath()
 	{
-		var lastIntVector = AStar.Instance.GetLastOpenList();
+		var lastIntVector = AStar.Instance.GetNearestPosition();
 		var currentIntVector = lastIntVector;
 		var parents = AStar.Instance.GetParents();
 
