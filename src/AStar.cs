@@ -704,7 +704,7 @@ public class AStar : MonoBehaviour
         IntVector2 currentNode = OpenList[OpenList.Count - 1];
         OpenList.RemoveAt(OpenList.Count - 1);
 
-        WhichList[currentNode.x, currentNode.y] = WhichListOffset + 2;
+        WhichList[currentNode.x, currentNode.y] = WhichListOffset + (int)AStarListOffset.Closed;
 
         AStarNodeNeighbours[] neighbours = GetNeighbours(currentNode, character);
 
@@ -718,7 +718,7 @@ public class AStar : MonoBehaviour
         for (int i = 0; i < neighbours.Length; ++i)
         {
             //Wenn der Nachbar bereits auf der ClosedList ist wird er uebersprungen.
-            if (WhichList[neighbours[i].pos.x, neighbours[i].pos.y] == WhichListOffset + 2)
+            if (WhichList[neighbours[i].pos.x, neighbours[i].pos.y] == WhichListOffset + (int)AStarListOffset.Closed)
                 continue;
 
             //Wenn der Nachbar blockiert ist, wird er uebersprungen
@@ -729,7 +729,7 @@ public class AStar : MonoBehaviour
             int gCost = GValues[currentNode.x, currentNode.y] + neighbours[i].g;
 
             //Wenn der Nachbar nicht in der OpenList ist, wird er hinzugefügt.
-            if (WhichList[neighbours[i].pos.x, neighbours[i].pos.y] < WhichListOffset + 1)
+            if (WhichList[neighbours[i].pos.x, neighbours[i].pos.y] < WhichListOffset + (int)AStarListOffset.Open)
             {
                 // The parent is set before the target test so the trace can start at
                 // CurrentTarget; the target itself never enters OpenList, and the step still
@@ -816,7 +816,7 @@ public class AStar : MonoBehaviour
     /// </summary>
     private void AddToOpenList(int x, int y, int g)
     {
-        WhichList[x, y] = WhichListOffset + 1;
+        WhichList[x, y] = WhichListOffset + (int)AStarListOffset.Open;
         int h = CalcHValue(x, y);
         int f = g + h;
 

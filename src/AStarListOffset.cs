@@ -1,4 +1,4 @@
-/// <summary>Defines the list property offset values for the start and target node.</summary>
+/// <summary>Defines the values above AStar's WhichListOffset that mark a cell open or closed in the current search.</summary>
 public enum AStarListOffset {
     None = 0,
     Open = 1,
