@@ -103,9 +103,9 @@ public class DebugPathfinding : MonoBehaviour
 		var parents = AStar.Instance.GetParents();
 		var offset = AStar.Instance.GetWhichListOffset();
 
-		for (int x = 0; x < 100; x++)
+		for (int x = 0; x < AStar.Width; x++)
 		{
-			for (int z = 0; z < 100; z++)
+			for (int z = 0; z < AStar.Height; z++)
 			{
 				var value = whichList[x, z] - offset;
 				float crystalHeight = 0.02f;

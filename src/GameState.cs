@@ -63,7 +63,7 @@ public class GameState : MonoBehaviour
 	{
 		get
 		{
-			return (TutorialMode)Settings.GetInt("TutorialMode", 2);
+			return (TutorialMode)Settings.GetInt("TutorialMode", (int)TutorialMode.ForBeginners);
 		}
 		set
 		{
@@ -130,7 +130,7 @@ public class GameState : MonoBehaviour
 
 	public static float GameTimeScale = 1.0f;
 	public static int DishesAccepted = 0;
-	public static Fence[,] Fences = new Fence[100, 100];
+	public static Fence[,] Fences = new Fence[AStar.Width, AStar.Height];
 
 	public static float deltaTime
 	{

@@ -120,9 +120,9 @@ public static class Helper
 
         List<PositionDistance> positionDistances = new List<PositionDistance>();
 
-        for (int x = 0; x < 100; x++)
+        for (int x = 0; x < AStar.Width; x++)
         {
-            for (int z = 0; z < 100; z++)
+            for (int z = 0; z < AStar.Height; z++)
             {
                 PositionDistance pd = new PositionDistance();
                 pd.position = new Vector3(x, 0, z);
