@@ -858,7 +858,7 @@ public class AStar : MonoBehaviour
             b = tmp;
         }
 
-        return (a * 14) + ((b - a) * 10); ;
+        return (a * 14) + ((b - a) * 10);
     }
 
     private int GetFValue(int x, int y)

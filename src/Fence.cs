@@ -269,9 +269,7 @@ public class Fence : Serializable {
     /// <summary>Checks if there is a Fence with a visible pole on the given coords</summary>    
     bool HasVisiblePole(int positionX, int positionZ) {
 
-        bool visible = true; ;
-
-        if (GameState.Fences[positionX, positionZ] != null && GameState.Fences[positionX, positionZ].ShowPole == visible) {
+        if (GameState.Fences[positionX, positionZ] != null && GameState.Fences[positionX, positionZ].ShowPole) {
             return true;
         }
 

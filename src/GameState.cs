@@ -32,7 +32,6 @@ public class GameState : MonoBehaviour
 		{
 			string ret = Version.ToString("0.0");
 			if (MinorVersion > 0) ret += "." + MinorVersion;
-			ret += string.Empty;
 			if (DeveloperMode) ret += " - DevMode";
 			return ret;
 		}
