@@ -108,18 +108,18 @@ public class DebugPathfinding : MonoBehaviour
 			for (int z = 0; z < AStar.Height; z++)
 			{
 				var value = whichList[x, z] - offset;
-				float crystalHeight = 0.02f;
+				float markerHeight = 0.02f;
 
 				switch ((AStarListOffset)value)
 				{
 					case AStarListOffset.Open:
 
 						Gizmos.color = new Color(0, 1, 0);
-						Gizmos.DrawWireCube(new Vector3(x, crystalHeight / 2, z), new Vector3(0.98f, crystalHeight, 0.98f));
+						Gizmos.DrawWireCube(new Vector3(x, markerHeight / 2, z), new Vector3(0.98f, markerHeight, 0.98f));
 
-						DrawNumber(gValues[x, z].ToString(), 0.2f, new Vector3(x - 0.4f, crystalHeight, z - 0.2f));
-						DrawNumber(hValues[x, z].ToString(), 0.2f, new Vector3(x + 0.4f, crystalHeight, z - 0.2f), true);
-						DrawNumber((gValues[x, z] + hValues[x, z]).ToString(), 0.2f, new Vector3(x - 0.4f, crystalHeight, z + 0.4f));
+						DrawNumber(gValues[x, z].ToString(), 0.2f, new Vector3(x - 0.4f, markerHeight, z - 0.2f));
+						DrawNumber(hValues[x, z].ToString(), 0.2f, new Vector3(x + 0.4f, markerHeight, z - 0.2f), true);
+						DrawNumber((gValues[x, z] + hValues[x, z]).ToString(), 0.2f, new Vector3(x - 0.4f, markerHeight, z + 0.4f));
 
 						var parentDirection = new Vector3(parents[x, z].x, 0, parents[x, z].y) - new Vector3(x, 0, z);
 						parentDirection.Normalize();
@@ -130,11 +130,11 @@ public class DebugPathfinding : MonoBehaviour
 					case AStarListOffset.Closed:
 
 						Gizmos.color = new Color(0, 0, 1);
-						Gizmos.DrawWireCube(new Vector3(x, crystalHeight / 2, z), new Vector3(0.98f, crystalHeight, 0.98f));
+						Gizmos.DrawWireCube(new Vector3(x, markerHeight / 2, z), new Vector3(0.98f, markerHeight, 0.98f));
 
-						DrawNumber(gValues[x, z].ToString(), 0.2f, new Vector3(x - 0.4f, crystalHeight, z - 0.2f));
-						DrawNumber(hValues[x, z].ToString(), 0.2f, new Vector3(x + 0.4f, crystalHeight, z - 0.2f), true);
-						DrawNumber((gValues[x, z] + hValues[x, z]).ToString(), 0.2f, new Vector3(x - 0.4f, crystalHeight, z + 0.4f));
+						DrawNumber(gValues[x, z].ToString(), 0.2f, new Vector3(x - 0.4f, markerHeight, z - 0.2f));
+						DrawNumber(hValues[x, z].ToString(), 0.2f, new Vector3(x + 0.4f, markerHeight, z - 0.2f), true);
+						DrawNumber((gValues[x, z] + hValues[x, z]).ToString(), 0.2f, new Vector3(x - 0.4f, markerHeight, z + 0.4f));
 
 						var parentDirection2 = new Vector3(parents[x, z].x, 0, parents[x, z].y) - new Vector3(x, 0, z);
 						parentDirection2.Normalize();
